@@ -1,0 +1,10 @@
+// Starts the game in the example host and reads commands, one a line, until the input ends.
+Host.Start();
+System.Console.WriteLine(Host.Screen());
+for (string line; (line = System.Console.ReadLine()) != null;)
+{
+    if (line.Trim().Length == 0)
+        continue;
+    Host.Run(line);
+    System.Console.WriteLine(Host.Screen());
+}

@@ -49,6 +49,12 @@ public class MainMenu : MonoBehaviour
                 LevelsButton[i].interactable = false;
         }
         print(PlayerPrefs.GetInt("LevelsCompleted"));
+        if (PlayerPrefs.GetInt("next") == 1)
+        {
+            PlayerPrefs.SetInt("next", 0);
+            mainPanel.SetActive(false);
+            LevelSelectionPanel.SetActive(true);
+        }
 
 
     }

@@ -132,6 +132,7 @@ public class DragonAI : MonoBehaviour
                     if (Target.gameObject.GetComponent<DamageManager>().hp <= 0)
                     {
                         gamemanager.Kill++;
+                        targets.Remove(Target.gameObject);
                         if(targets.Count!=0)
                         final_Target = targets[Random.Range(0, targets.Count)].gameObject.transform;
 

@@ -114,7 +114,7 @@ public static class Host
         for (int i = 0; i < 5; i++)
             Make("WayPoint" + i, null, true, "waypoint").transform.position = new Vector3(30 * (i % 2), 0, 30 * (i / 2));
         for (int i = 0; i < 2; i++)
-            Make("SpawnPoint" + i, null, true, "intantiate").transform.position = new Vector3(120 * i - 60, 40, 100);
+            Make("SpawnPoint" + i, null, true, "intantiate").transform.position = new Vector3(120 * i - 60, 60, 100);
         g.metirals = Named<Texture>("Green", "Red");
         g.TimeLeft = 2;
         g.Timeintentiate = 30;

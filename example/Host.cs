@@ -25,7 +25,7 @@ public static class Host
     {
         var w = command.Split(' ', System.StringSplitOptions.RemoveEmptyEntries);
         var frames = 1;
-        if (w[0] == "click" && UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.gameObject.name == w[1]) is Button button && button.interactable)
+        if (w[0] == "click" && Find<Button>().FirstOrDefault(b => b.gameObject.name == w[1]) is Button button && button.interactable)
             button.onClick();
         if (w[0] == "key")
             Input.Press(System.Enum.Parse<KeyCode>(w[1]));

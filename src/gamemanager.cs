@@ -372,8 +372,9 @@ public class gamemanager : MonoBehaviour
             InstractionPanl1.SetActive(false);
             
         }
-        // Speed is restored whether or not the panel was showing.
+        // Speed is restored whether or not the panel was showing, and a slowdown still pending is dropped.
         Time.timeScale = 1f;
+        CancelInvoke("timerscale");
         
     }
 }

@@ -128,6 +128,9 @@ public class JobTests : GameTest
         Run("click OK");
         Assert.False(g.InstractionPanl1.activeSelf);
         Assert.Equal(1f, Time.timeScale);
+        Host.Start();
+        Run("click Play", "click Level2", "wait 3", "click OK", "wait 2");
+        Assert.Equal(1f, Time.timeScale);
     }
 
     [Fact]

@@ -126,7 +126,7 @@ public class DragonAI : MonoBehaviour
 
                 }
 
-                if (Target.gameObject.GetComponent<DamageManager>() != null)
+                if (Target.gameObject.GetComponent<DamageManager>() != null && Target.gameObject.GetComponent<DamageManager>().hp > 0)
                 {
                     Target.gameObject.GetComponent<DamageManager>().hp -= 30 * Time.deltaTime;
                     if (Target.gameObject.GetComponent<DamageManager>().hp <= 0)

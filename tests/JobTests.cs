@@ -269,6 +269,17 @@ public class JobTests : GameTest
         Run("wait 0.02");
         Assert.True(prey == null);
         Assert.True(dragon.final_Target != null);
+        // Two dragons burning one civilian count its death once.
+        Play(0);
+        WaitFor(() => Find("Dragon(Clone)") != null);
+        var first = Object.FindObjectsOfType<DragonAI>().Single();
+        var second = Object.Instantiate(gamemanager.inctance.Dragon[0], first.transform.position, Quaternion.identity).GetComponent<DragonAI>();
+        Run("wait 0.02");
+        prey = first.final_Target;
+        WaitFor(() => Vector3.Distance(second.transform.position, prey.position) <= second.AttackingDistance);
+        prey.GetComponent<DamageManager>().hp = 0.1f;
+        WaitFor(() => prey == null);
+        Assert.Equal(1, gamemanager.Kill);
     }
 
     [Fact]

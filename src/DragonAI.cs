@@ -65,12 +65,12 @@ public class DragonAI : MonoBehaviour
 
         if (Health <= 10)
         {
-            audiosource.clip = sounds[0];
-            audiosource.Play();
             attack = false;
             gameObject.GetComponent<playerControlTB>().Die();
             if (dieonce == false)
             {
+                audiosource.clip = sounds[0];
+                audiosource.Play();
                 gamemanager.diecount++;
                 gameObject.AddComponent<Rigidbody>().mass = 40f;
                 dieonce = true;

@@ -1,7 +1,7 @@
-// Starts the game in the example host and reads commands, one a line, until the input ends.
+// Starts the game in the example host and reads commands, one a line, until the input ends or the game quits.
 Host.Start();
 System.Console.WriteLine(Host.Screen());
-for (string line; (line = System.Console.ReadLine()) != null;)
+for (string line; !UnityEngine.Application.quit && (line = System.Console.ReadLine()) != null;)
 {
     if (line.Trim().Length == 0)
         continue;

@@ -167,7 +167,7 @@ public class MainMenu : MonoBehaviour
 	{
 		audiosource.clip = sounds[0];
 		audiosource.Play();
-		System.Diagnostics.Process.GetCurrentProcess().Kill();
+		Application.Quit();
 		QuitPanal.SetActive(false);
 	}
 

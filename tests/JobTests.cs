@@ -94,6 +94,9 @@ public class JobTests : GameTest
         Assert.Contains("ads: Level_Exit_CB_Unity_Admob", output.ToString());
         Run("click Quit");
         Assert.True(menu.QuitPanal.activeSelf);
+        Run("click Yes");
+        Assert.True(Application.quit);
+        Assert.False(menu.QuitPanal.activeSelf);
     }
 
     [Fact]

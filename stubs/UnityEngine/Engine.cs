@@ -132,6 +132,9 @@ namespace UnityEngine
         public static void LoadLevel(int index) => next = index;
         // There is no browser: the address is printed.
         public static void OpenURL(string url) => Console.WriteLine("open " + url);
+        // For the host: set by Quit, and the host ends its run once the command is done.
+        public static bool quit;
+        public static void Quit() => quit = true;
     }
 
     public enum KeyCode { None, Escape }

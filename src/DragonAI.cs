@@ -40,7 +40,7 @@ public class DragonAI : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        AudioSource GetAudio = audiosource.GetComponent<AudioSource>();
+        audiosource.GetComponent<AudioSource>();
         instance = this;
         onceparticl = ONCEPANL = dieonce = once = CheckAttack = false;
         if(targets.Count!=0)

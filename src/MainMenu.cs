@@ -20,7 +20,7 @@ public class MainMenu : MonoBehaviour
     public AudioSource audiosource;
     void Start()
     {
-        AudioSource GetAudio = audiosource.GetComponent<AudioSource>();
+        audiosource.GetComponent<AudioSource>();
         AdsManager.Instance.ShowBannerAtTop();
         QuitPanal.SetActive(false);
         instance = this;

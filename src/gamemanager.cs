@@ -141,7 +141,7 @@ public class gamemanager : MonoBehaviour
     }
     void civilenintentiate()
     {
-      GameObject cive=  Instantiate(Civilen[UnityEngine.Random.Range(0, Civilen.Length)], WayPoints[UnityEngine.Random.Range(0, WayPoints.Length)].transform.position, Quaternion.identity);
+      Instantiate(Civilen[UnityEngine.Random.Range(0, Civilen.Length)], WayPoints[UnityEngine.Random.Range(0, WayPoints.Length)].transform.position, Quaternion.identity);
     }
 
     void Timefuntion()

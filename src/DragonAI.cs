@@ -194,11 +194,11 @@ public class DragonAI : MonoBehaviour
     }
    private IEnumerator particalactiv(float waitTime)
     {
-        yield return new WaitForSeconds(1.5f);
+        yield return new WaitForSeconds(waitTime);
         ParticalFir.SetActive(true);
         audiosource.clip = sounds[1];
         audiosource.Play();
-        yield return new WaitForSeconds(1.5f);
+        yield return new WaitForSeconds(waitTime);
         audiosource.clip = sounds[2];
         audiosource.Play();
         if (onceparticl == false)

@@ -48,12 +48,12 @@ public class Civilenanim : MonoBehaviour
         }
         Target = WayPoints[waypoint_Number].transform;
 
-        float dist = Vector3.Distance(transform.position, Target.transform.position);
+        float dist = Vector3.Distance(transform.position, Target.position);
         if (dist > 10)
         {
             transform.position = Vector3.MoveTowards(transform.position, Target.position, speed * Time.deltaTime);
 
-            Quaternion lookRotation = Quaternion.LookRotation(Target.gameObject.transform.position - transform.position);
+            Quaternion lookRotation = Quaternion.LookRotation(Target.position - transform.position);
             transform.rotation = Quaternion.Slerp(transform.rotation, lookRotation, Time.deltaTime * speed);
 
         }

@@ -34,7 +34,7 @@ public class DragonAI : MonoBehaviour
 
         for (int i = 0; i < A.Length; i++)
         {
-            targets.Add(A[i].gameObject);
+            targets.Add(A[i]);
         }
     }
     // Start is called before the first frame update
@@ -44,7 +44,7 @@ public class DragonAI : MonoBehaviour
         instance = this;
         onceparticl = ONCEPANL = dieonce = once = CheckAttack = false;
         if(targets.Count!=0)
-        final_Target = targets[Random.Range(0, targets.Count)].gameObject.transform;
+        final_Target = targets[Random.Range(0, targets.Count)].transform;
 
     }
     // Update is called once per frame
@@ -134,7 +134,7 @@ public class DragonAI : MonoBehaviour
                         gamemanager.Kill++;
                         targets.Remove(Target.gameObject);
                         if(targets.Count!=0)
-                        final_Target = targets[Random.Range(0, targets.Count)].gameObject.transform;
+                        final_Target = targets[Random.Range(0, targets.Count)].transform;
 
                     }
                 }
@@ -168,12 +168,12 @@ public class DragonAI : MonoBehaviour
         }
         Target = WayPoints[waypoint_Number].transform;
 
-        float dist = Vector3.Distance(transform.position, Target.transform.position);
+        float dist = Vector3.Distance(transform.position, Target.position);
         if (dist > 10)
         {
             transform.position = Vector3.MoveTowards(transform.position, Target.position, speed * Time.deltaTime);
 
-            Quaternion lookRotation = Quaternion.LookRotation(Target.gameObject.transform.position - transform.position);
+            Quaternion lookRotation = Quaternion.LookRotation(Target.position - transform.position);
             transform.rotation = Quaternion.Slerp(transform.rotation, lookRotation, Time.deltaTime * speed);
 
         }
@@ -205,7 +205,7 @@ public class DragonAI : MonoBehaviour
         {
             onceparticl = true;
 
-            Target.gameObject.transform.GetChild(0).gameObject.SetActive(true);
+            Target.GetChild(0).gameObject.SetActive(true);
 
         }
 

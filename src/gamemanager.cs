@@ -55,7 +55,7 @@ public class gamemanager : MonoBehaviour
         oncetime = false;
         
         // Levels needs one child per level index, and MainMenu.OpenLevel picks which one is shown.
-        Levels.gameObject.transform.GetChild(MainMenu.OpenLevel).gameObject.SetActive(true);
+        Levels.transform.GetChild(MainMenu.OpenLevel).gameObject.SetActive(true);
         WayPoints = GameObject.FindGameObjectsWithTag("waypoint");
         intantiatepoint = GameObject.FindGameObjectsWithTag("intantiate");
         // Dragons come every 10 s from 10 s on, and civilians every 10 s from 5 s on, so the two
